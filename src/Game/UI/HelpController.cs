@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Game.UI {
+    public class HelpController : MonoBehaviour {
+        public void CloseHelpScreen() {
+            Destroy(gameObject);
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace Game.World {
+
+    /// <summary>
+    /// Runs in edit mode; it has no members.
+    /// </summary>
+    [ExecuteInEditMode]
+    public class TopSpriteAssembler : MonoBehaviour {
+    }
+}
