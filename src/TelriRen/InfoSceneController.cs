@@ -7,12 +7,14 @@ namespace TelriRen
 {
     public class InfoSceneController : MonoBehaviour {
         public InputField Input;
+        public string ApiKey = "YOUR_MAILCHIMP_API_KEY";
+        public string ListId = "YOUR_MAILCHIMP_LIST_ID";
         public void OnEmailSubmit()
         {
             // Made before the request is sent, so this message shows whatever the result.
             var msg = new MobileNativeMessage("Subscribed!", "You have been subscribed to our news list!");
 
-            var sendTo = new MailChimp("YOUR_MAILCHIMP_API_KEY", "YOUR_MAILCHIMP_LIST_ID");
+            var sendTo = new MailChimp(ApiKey, ListId);
             // The result comes back later, once the coroutine below has finished.
             sendTo.Response += r =>
             {

@@ -153,6 +153,8 @@ namespace TelriRen
             _hasJumped = false;
             _hasGlided = false;
             _view.Velocity = new Vector2(0f, 0f);
+            // Set on the model first: ChangeState leaves a finished player finished.
+            _model.CurrentState = PlayerState.WaitingToStart;
             ChangeState(PlayerState.WaitingToStart);
         }
 

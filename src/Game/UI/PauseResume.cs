@@ -6,7 +6,6 @@ namespace Game.UI {
     using System.Collections;
     using Game.App;
     using TelriRen.Messaging;
-    using TelriRen.Timers;
 
     /// <summary>
     /// Pauses by setting the time scale to zero, then resumes by itself after three seconds of real
