@@ -1,5 +1,5 @@
 // Stand-in for the mobile plug-in's (Ultimate Mobile) in-app billing: the store answers unpaid. Purchasing is
-// available only after Init(); no purchase is ever paid and nothing is restored; only a test may mark a product bought.
+// available only after Init(); nothing is restored; only a test may mark a product bought, and then it is paid for.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -20,10 +20,11 @@ public class UM_InAppPurchaseManager : SA_Singleton<UM_InAppPurchaseManager>
 
     public bool IsProductPurchased(string id) => _purchased.Contains(id);
 
+    /// <summary>Unpaid, unless a test marked the product bought.</summary>
     public void Purchase(string id)
     {
-        Debug.Log("[Store] purchase " + id + ": not paid");
-        OnPurchaseFlowFinishedAction(new UM_PurchaseResult { isSuccess = false });
+        Debug.Log("[Store] purchase " + id + (IsProductPurchased(id) ? ": paid" : ": not paid"));
+        OnPurchaseFlowFinishedAction(new UM_PurchaseResult { isSuccess = IsProductPurchased(id) });
     }
 
     public void RestorePurchases() => Debug.Log("[Store] restore purchases: nothing to restore");
