@@ -40,10 +40,6 @@ namespace UnityEngine
     {
         private Color[] pixels;
 
-        public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, false)
-        {
-        }
-
         public Texture2D(int width, int height, TextureFormat format, bool mipChain)
         {
             Resize(width, height);
@@ -95,7 +91,7 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>Makes no sound: a clip counts as playing from Play until its length has passed, or Stop.</summary>
+    /// <summary>Makes no sound: a clip counts as playing from Play until its length has passed.</summary>
     public class AudioSource : Behaviour
     {
         private float _startedAt;
@@ -111,8 +107,6 @@ namespace UnityEngine
             isPlaying = true;
             _startedAt = Time.time;
         }
-
-        public void Stop() => isPlaying = false;
 
         private void Update()
         {
@@ -137,7 +131,7 @@ namespace UnityEngine
 
     public class BoxCollider2D : Collider2D
     {
-        public Vector2 size = Vector2.one;
+        public Vector2 size = new Vector2(1f, 1f);
 
         internal override Vector2 halfSize => size / 2f;
     }

@@ -24,9 +24,7 @@ namespace UnityEngine
 
         public static float time { get; internal set; }
 
-        public static float unscaledTime { get; internal set; }
-
-        public static int frameCount { get; internal set; }
+        internal static int frameCount;
     }
 
     public static class Application
@@ -63,13 +61,11 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None, Backspace, Tab, Return, Escape, Space, LeftArrow, RightArrow, UpArrow, DownArrow
+        None, Return, Escape, LeftArrow, RightArrow
     }
 
     public static class Input
     {
-        public static bool GetKey(KeyCode key) => Host.keysHeld.Contains(key);
-
         public static bool GetKeyDown(KeyCode key) => Host.keysDown.Contains(key);
 
         public static bool GetKeyUp(KeyCode key) => Host.keysUp.Contains(key);
@@ -79,8 +75,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) => Console.WriteLine(message);
-
-        public static void LogWarning(object message) => Console.WriteLine("[Warning] " + message);
 
         public static void LogError(object message)
         {
@@ -114,7 +108,6 @@ namespace UnityEngine
     {
         public const float PI = (float)Math.PI;
         public const float Deg2Rad = PI / 180f;
-        public const float Rad2Deg = 180f / PI;
 
         public static float Sin(float f) => (float)Math.Sin(f);
 
@@ -126,25 +119,11 @@ namespace UnityEngine
 
         public static float Abs(float f) => Math.Abs(f);
 
-        public static float Min(float a, float b) => Math.Min(a, b);
-
-        public static float Max(float a, float b) => Math.Max(a, b);
-
-        public static int Min(int a, int b) => Math.Min(a, b);
-
-        public static int Max(int a, int b) => Math.Max(a, b);
-
         public static float Clamp(float v, float min, float max) => v < min ? min : v > max ? max : v;
-
-        public static int Clamp(int v, int min, int max) => v < min ? min : v > max ? max : v;
 
         public static float Clamp01(float v) => Clamp(v, 0f, 1f);
 
         public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
-
-        public static int FloorToInt(float f) => (int)Math.Floor(f);
-
-        public static int RoundToInt(float f) => (int)Math.Round(f);
     }
 
     public class UnityException : Exception
@@ -156,11 +135,6 @@ namespace UnityEngine
 
     [AttributeUsage(AttributeTargets.Field)]
     public sealed class SerializeField : Attribute
-    {
-    }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class HideInInspector : Attribute
     {
     }
 

@@ -204,7 +204,6 @@ namespace UnityEngine
             if (routine != null) routine.done = true;
         }
 
-        public void StopAllCoroutines() => Host.StopCoroutines(this);
     }
 
     public class ScriptableObject : Object

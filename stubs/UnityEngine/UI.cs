@@ -18,8 +18,6 @@ namespace UnityEngine.Events
 
         public void AddListener(UnityAction call) => _calls.Add(call);
 
-        public void RemoveListener(UnityAction call) => _calls.Remove(call);
-
         public void RemoveAllListeners() => _calls.Clear();
 
         public void Invoke()
