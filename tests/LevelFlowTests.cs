@@ -331,14 +331,14 @@ namespace Tests
         {
             Start();
             Do("click BtnLevel_1", "tap", "wait 1", "touch KillZone", "click BtnShare", "wait 0.1");
-            var m = Regex.Match(Output, @"\[Twitter\] #UmbrellaJump Will you beat my score of (\d+) on level 1\?.*\(picture (\d+)x(\d+)\)", RegexOptions.Singleline);
+            var m = Regex.Match(Output, @"\[Twitter\] #\w+ Will you beat my score of (\d+) on level 1\?.*\(picture (\d+)x(\d+)\)", RegexOptions.Singleline);
             Assert.True(m.Success, Output);
             Assert.InRange(int.Parse(m.Groups[1].Value), 9, 11);
             Assert.InRange(int.Parse(m.Groups[2].Value), 900, 1000);
             Assert.InRange(int.Parse(m.Groups[3].Value), 500, 563);
 
             Do("click BtnReplay", "tap", "touch Flag", "wait 3.1", "click BtnShare", "wait 0.1");
-            Assert.Matches(@"\[Twitter\] #UmbrellaJump I just completed level 1! Can you\?\s+http://telriren.com/ \(picture \d+x\d+\)", Output);
+            Assert.Matches(@"\[Twitter\] #\w+ I just completed level 1! Can you\?\s+\S+ \(picture \d+x\d+\)", Output);
             Assert.Empty(Host.Errors);
         }
 

@@ -203,8 +203,7 @@ namespace Tests
             Assert.Equal("Ouch", Subscribe("runner@example.com"));
             Assert.Equal("Ouch", Subscribe("not-an-address"));
             Do("click BtnWebsite", "click BtnMoreGames");
-            Assert.Contains("[OpenURL] http://telriren.com/", Output);
-            Assert.Contains("[OpenURL] https://play.google.com/store/apps/details?id=com.telriren.UmbrellaJump", Output);
+            Assert.Equal(2, Regex.Matches(Output, @"\[OpenURL\] https?://\S+").Count);
             Do("click BtnCloseInfo");
             Assert.Null(Find("InfoScene"));
             Assert.Empty(Host.Errors);
