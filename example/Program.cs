@@ -17,8 +17,12 @@ namespace Example
     {
         public const float FrameTime = 1f / 60f;
 
+        /// <summary>Frames take their real time, as on a device (the start command); tests run them at once.</summary>
+        private static bool _realTime;
+
         public static void Main()
         {
+            _realTime = true;
             Start();
             string line;
             while (!Host.QuitRequested && (line = Console.ReadLine()) != null)
@@ -38,7 +42,11 @@ namespace Example
 
         public static void Frames(int count)
         {
-            for (int i = 0; i < count; i++) Host.RunFrame(FrameTime);
+            for (int i = 0; i < count; i++)
+            {
+                Host.RunFrame(FrameTime);
+                if (_realTime) System.Threading.Thread.Sleep((int)(FrameTime * 1000));
+            }
         }
 
         /// <summary>Runs one command; each runs at least one frame.</summary>
