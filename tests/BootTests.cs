@@ -20,5 +20,19 @@ namespace Tests
             Assert.Equal(new[] { "Classic" }, Saved.Items);
             Assert.Empty(Host.Errors);
         }
+
+        [Fact]
+        public void LevelSelectOpenedBeforeTheBootGoesThroughBoot()
+        {
+            Start();
+            BootBehaviour.HasBootedMain = false;
+            Do("load LevelSelect");
+            Assert.Equal(new[] { "Boot" }, Host.LoadedScenes);
+            Do("wait 0.1");
+            Assert.Equal(new[] { "LevelSelect" }, Host.LoadedScenes);
+            Assert.True(BootBehaviour.HasBootedMain);
+            Assert.NotNull(Find("BtnLevel_1"));
+            Assert.Empty(Host.Errors);
+        }
     }
 }
