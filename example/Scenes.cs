@@ -115,7 +115,7 @@ namespace Example
             {
                 StartDirection = PlayerDirection.Right, RunSpeed = 5f, JumpPower = 10f,
                 GlideGravityScale = 0.2f, RunGravityScale = 1f, FallGravityScale = 2f,
-                JumpEffectPrefab = PopEffect(), PopEffectprefab = PopEffect()
+                PopEffectprefab = PopEffect()
             });
             player.AddComponent<PlayerVelocityFailSafe>();
             var body = Make("Body", player.transform);

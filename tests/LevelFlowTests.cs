@@ -1,8 +1,6 @@
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
-using System.Xml.Serialization;
 using ChartboostSDK;
 using Game.App;
 using Game.ScriptableObjects;
@@ -18,12 +16,10 @@ namespace Tests
 {
     public class LevelFlowTests
     {
-        private static void StartWith(int unlocked, int completed = 0, int stars = 0) => Start(folder =>
+        private static void StartWith(int unlocked, int completed = 0, int stars = 0) => StartWithSave(save =>
         {
-            var save = new SaveGame { Items = new List<string> { "Classic" }, Levels = new List<LevelSave>() };
             for (int i = 0; i < 10; i++)
-                save.Levels.Add(new LevelSave { IsUnlocked = i < unlocked, HasCompleted = i < completed, StarsCollected = i < completed ? stars : 0 });
-            using (var w = new StreamWriter(folder + SaveGame.FILE_NAME)) new XmlSerializer(typeof(SaveGame)).Serialize(w, save);
+                save.Levels[i] = new LevelSave { IsUnlocked = i < unlocked, HasCompleted = i < completed, StarsCollected = i < completed ? stars : 0 };
         });
 
         private static IEnumerable<string> Playing() => Host.Objects.Select(g => g.GetComponent<AudioSource>())

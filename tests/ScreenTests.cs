@@ -7,7 +7,6 @@ using System.Net.Sockets;
 using System.Reflection;
 using System.Text.RegularExpressions;
 using System.Threading;
-using System.Xml.Serialization;
 using ChartboostSDK;
 using Example;
 using Game.App;
@@ -26,15 +25,6 @@ namespace Tests
     public class ScreenTests
     {
         private static readonly Vector3 Big = Vector3.one * 1.5f;
-
-        /// <summary>Writes a save (10 levels, the first unlocked, Classic owned) changed by edit.</summary>
-        private static Action<string> WithSave(Action<SaveGame> edit) => folder =>
-        {
-            var save = new SaveGame { Items = new List<string> { "Classic" }, Levels = Enumerable.Range(0, 10).Select(i => new LevelSave()).ToList() };
-            save.Levels[0].IsUnlocked = true;
-            edit(save);
-            using (var w = new StreamWriter(folder + SaveGame.FILE_NAME)) new XmlSerializer(typeof(SaveGame)).Serialize(w, save);
-        };
 
         private static int Count(string text) => Regex.Matches(Output, Regex.Escape(text)).Count;
 
@@ -79,7 +69,7 @@ namespace Tests
         [Fact]
         public void ShopShowsOwnedSkinsDressesThePlayerAndHoldsInputWhileOpen()
         {
-            Start(WithSave(s => s.Items.Add("Ninja")));
+            StartWithSave(s => s.Items.Add("Ninja"));
             Do("click BtnShop", "wait 0.1");
             Assert.Equal(Big, Find("ShopItem1").transform.localScale);
             Assert.True(Btn("ShopItem2").interactable);
@@ -171,7 +161,7 @@ namespace Tests
         [InlineData(4, 1)]
         public void AReviewIsAskedOnceAfterLevelFive(int completed, int asks)
         {
-            Start(WithSave(s => s.Levels[completed].HasCompleted = true));
+            StartWithSave(s => s.Levels[completed].HasCompleted = true);
             Assert.Equal(asks, Count("[RateUs]"));
             Assert.Equal(asks == 1, Saved.HasAskedToReview);
             Do("load LevelSelect");
@@ -377,7 +367,7 @@ namespace Tests
         [Fact]
         public void TheRemoteStopsAtTheEndsOfTheItems()
         {
-            Start(WithSave(s => s.Items = Scenes.SkinNames.ToList()));
+            StartWithSave(s => s.Items = Scenes.SkinNames.ToList());
             Do("click BtnShop", "wait 0.1", "key LeftArrow", "key RightArrow");
             Assert.Equal("Ninja", Skin);
             Do("key RightArrow", "key RightArrow", "key RightArrow", "key RightArrow");

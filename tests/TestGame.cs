@@ -59,6 +59,15 @@ namespace Tests
             Program.Start();
         }
 
+        /// <summary>A fresh game whose save (10 levels, the first unlocked, Classic owned) edit changed first.</summary>
+        public static void StartWithSave(Action<SaveGame> edit) => Start(folder =>
+        {
+            var save = new SaveGame { Items = new List<string> { "Classic" }, Levels = Enumerable.Range(0, 10).Select(i => new LevelSave()).ToList() };
+            save.Levels[0].IsUnlocked = true;
+            edit(save);
+            SaveGame.Save(save);
+        });
+
         public static void Do(params string[] commands)
         {
             foreach (var c in commands) Program.Execute(c);

@@ -30,9 +30,7 @@ namespace UnityEngine
 
     public enum TextureFormat
     {
-        RGB24,
-        RGBA32,
-        ARGB32
+        RGB24
     }
 
     /// <summary>Holds its pixels, row by row from the bottom.</summary>
@@ -150,7 +148,7 @@ namespace UnityEngine
             collider = other;
         }
 
-        public Collider2D collider { get; private set; }
+        private readonly Collider2D collider;
 
         public GameObject gameObject => collider.gameObject;
     }
@@ -158,8 +156,6 @@ namespace UnityEngine
     public struct RaycastHit2D
     {
         public Collider2D collider;
-        public Vector2 point;
-        public float distance;
     }
 
     public static class Physics2D
@@ -179,7 +175,7 @@ namespace UnityEngine
                         && Slab(origin.x, step.x, centre.x - c.halfSize.x, centre.x + c.halfSize.x, ref near, ref far)
                         && Slab(origin.y, step.y, centre.y - c.halfSize.y, centre.y + c.halfSize.y, ref near, ref far))
                     {
-                        results[count++] = new RaycastHit2D { collider = c, point = origin + step * near, distance = near * distance };
+                        results[count++] = new RaycastHit2D { collider = c };
                     }
                 }
             }
@@ -230,7 +226,7 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// A real HTTP request through HttpClient (a POST when there is post data). When UNITY_WWW_BASE is set, the request
+    /// A real HTTP POST through HttpClient. When UNITY_WWW_BASE is set, the request
     /// goes to that base with its own path and query: that is how a run points the game at this machine.
     /// </summary>
     public class WWW
@@ -256,11 +252,10 @@ namespace UnityEngine
             {
                 var root = Environment.GetEnvironmentVariable("UNITY_WWW_BASE");
                 if (!string.IsNullOrEmpty(root)) url = root.TrimEnd('/') + new Uri(url).PathAndQuery;
-                var request = new HttpRequestMessage(postData == null ? HttpMethod.Get : HttpMethod.Post, url);
-                if (postData != null) request.Content = new ByteArrayContent(postData);
+                var request = new HttpRequestMessage(HttpMethod.Post, url) { Content = new ByteArrayContent(postData) };
                 foreach (var h in headers ?? new Dictionary<string, string>())
                 {
-                    if (h.Key == "Content-Type" && request.Content != null) request.Content.Headers.ContentType = MediaTypeHeaderValue.Parse(h.Value);
+                    if (h.Key == "Content-Type") request.Content.Headers.ContentType = MediaTypeHeaderValue.Parse(h.Value);
                     else request.Headers.TryAddWithoutValidation(h.Key, h.Value);
                 }
                 var response = await client.SendAsync(request).ConfigureAwait(false);

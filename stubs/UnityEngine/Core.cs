@@ -61,7 +61,7 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None, Return, Escape, LeftArrow, RightArrow
+        Return, Escape, LeftArrow, RightArrow
     }
 
     public static class Input

@@ -18,8 +18,7 @@ namespace ChartboostSDK
 
     public enum CBImpressionError
     {
-        InternetUnavailable,
-        NoAdFound
+        InternetUnavailable
     }
 
     public static class Chartboost

@@ -9,9 +9,7 @@ namespace GameAnalyticsSDK
     {
         public enum GAResourceFlowType
         {
-            GAResourceFlowTypeUndefined = 0,
-            GAResourceFlowTypeSource = 1,
-            GAResourceFlowTypeSink = 2
+            GAResourceFlowTypeSource = 1
         }
     }
 
@@ -19,10 +17,7 @@ namespace GameAnalyticsSDK
     {
         public enum GAProgressionStatus
         {
-            GAProgressionStatusUndefined = 0,
-            GAProgressionStatusStart = 1,
-            GAProgressionStatusComplete = 2,
-            GAProgressionStatusFail = 3
+            GAProgressionStatusStart = 1
         }
     }
 

@@ -8,7 +8,7 @@ public class SkeletonAnimation : MonoBehaviour
 
     // The state lives in this component's own fields (copied by Instantiate); skeleton and state are views of it.
     private string _skin, _animationName;
-    private bool _flipX, _loop;
+    private bool _flipX;
 
     public Spine.Skeleton skeleton => new Spine.Skeleton(this);
 
@@ -20,17 +20,11 @@ public class SkeletonAnimation : MonoBehaviour
 
     public string AnimationName => _animationName;
 
-    public bool Loop => _loop;
-
     internal void SetSkin(string name) => _skin = name;
 
     internal void SetFlipX(bool value) => _flipX = value;
 
-    internal void SetAnimation(string name, bool loop)
-    {
-        _animationName = name;
-        _loop = loop;
-    }
+    internal void SetAnimation(string name) => _animationName = name;
 }
 
 namespace Spine
@@ -52,9 +46,9 @@ namespace Spine
 
         internal AnimationState(SkeletonAnimation owner) => _owner = owner;
 
-        public void ClearTracks() => _owner.SetAnimation(null, false);
+        public void ClearTracks() => _owner.SetAnimation(null);
 
         /// <summary>Only one track is kept: the last animation set on any track.</summary>
-        public void SetAnimation(int trackIndex, string animationName, bool loop) => _owner.SetAnimation(animationName, loop);
+        public void SetAnimation(int trackIndex, string animationName, bool loop) => _owner.SetAnimation(animationName);
     }
 }
